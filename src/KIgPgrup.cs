@@ -309,6 +309,13 @@ namespace KIgPgrupBD
             g_valueA = valueA;
             g_valueB = valueB;
 
+            // The channel being replaced, often faulted after a connection failure, is aborted so
+            // it is not left open.
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
+
             var simpleWrapper = new KactusDiscovery.ServiceWrapper<KIgPgrupBD.ServiceReference.IAppServerWcf>(valueA, valueB);
             com = simpleWrapper.Channel;
         }
