@@ -58,7 +58,7 @@ namespace KIgPgrupBD
             try { key = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData); if (key == null) { return System.DBNull.Value; } else { return key; } }
             catch (FaultException e) { throw new COMException(e.Message); }
             catch (CommunicationException e) { InicializaServer(); key = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData); if (key == null) { return System.DBNull.Value; } else { return key; } }
-            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + Message); }
+            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + MensajeSesionExpirada); }
             catch (Exception e) { throw new COMException(e.GetType().FullName + e.Message); }
         }
 
@@ -86,7 +86,7 @@ namespace KIgPgrupBD
             try { ret = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData); Params = ""; return ret; }
             catch (FaultException e) { throw new COMException(e.Message); }
             catch (CommunicationException e) { InicializaServer(); ret = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParams, ref OwnerData); Params = ""; return ret; }            
-            catch (TimeoutException e){ throw new COMException(e.GetType().FullName + Message); }
+            catch (TimeoutException e){ throw new COMException(e.GetType().FullName + MensajeSesionExpirada); }
             catch (Exception e) { throw new COMException(e.GetType().FullName + e.Message); }
         }
 
@@ -107,7 +107,7 @@ namespace KIgPgrupBD
             try { return com.AS_DataRequest(ProviderName, arrData); }
             catch (FaultException e) { throw new COMException(e.Message); }
             catch (CommunicationException e) { InicializaServer(); return com.AS_DataRequest(ProviderName, arrData); }            
-            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + Message); }
+            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + MensajeSesionExpirada); }
             catch (Exception e) { throw new COMException(e.GetType().FullName + e.Message); }
         }
 
@@ -116,7 +116,7 @@ namespace KIgPgrupBD
             try { return com.AS_GetProviderNames(); }
             catch (FaultException e) { throw new COMException(e.Message); }
             catch (CommunicationException e) { InicializaServer(); return com.AS_GetProviderNames(); }                        
-            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + Message); }
+            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + MensajeSesionExpirada); }
             catch (Exception e) { throw new COMException(e.GetType().FullName + e.Message); }
         }
 
@@ -125,7 +125,7 @@ namespace KIgPgrupBD
             try { return com.AS_GetParams(ProviderName, ref OwnerData); }
             catch (FaultException e) { throw new COMException(e.Message); }
             catch (CommunicationException e) { InicializaServer(); return com.AS_GetParams(ProviderName, ref OwnerData); }          
-            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + Message); }
+            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + MensajeSesionExpirada); }
             catch (Exception e) { throw new COMException(e.GetType().FullName + e.Message); }
         }
 
@@ -134,7 +134,7 @@ namespace KIgPgrupBD
             try { return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData); }
             catch (FaultException e) { throw new COMException(e.Message); }
             catch (CommunicationException e) { InicializaServer(); return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData); }                        
-            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + Message); }
+            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + MensajeSesionExpirada); }
             catch (Exception e) { throw new COMException(e.GetType().FullName + e.Message); }
         }
 
@@ -143,7 +143,7 @@ namespace KIgPgrupBD
             try { com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData); }
             catch (FaultException e) { throw new COMException(e.Message); }
             catch (CommunicationException e) { InicializaServer(); com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData); }                        
-            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + Message); }
+            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + MensajeSesionExpirada); }
             catch (Exception e) { throw new COMException(e.GetType().FullName + e.Message); }
         }
 
@@ -181,7 +181,7 @@ namespace KIgPgrupBD
             try { ret = com.Generic(arrDataIN, out arrDataOUT); pDataOUT = arrDataOUT; return ret; }
             catch (FaultException e) { throw new COMException(e.Message); }
             catch (CommunicationException e) { InicializaServer(); ret = com.Generic(arrDataIN, out arrDataOUT); pDataOUT = arrDataOUT; return ret; }            
-            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + Message); }
+            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + MensajeSesionExpirada); }
             catch (Exception e) { throw new COMException(e.GetType().FullName + e.Message); }
         }
         //Propias de la aplicacion
@@ -190,7 +190,7 @@ namespace KIgPgrupBD
             try { return com.BuscarFechaServidor(); }
             catch (FaultException e) { throw new COMException(e.Message); }
             catch (CommunicationException e) { InicializaServer(); return com.BuscarFechaServidor(); }
-            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + Message); }
+            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + MensajeSesionExpirada); }
             catch (Exception e) { throw new COMException(e.GetType().FullName + e.Message); }
         }
         public void ActualizarSalidas(System.String pStCodProg)
@@ -198,7 +198,7 @@ namespace KIgPgrupBD
             try { com.ActualizarSalidas(pStCodProg); }
             catch (FaultException e) { throw new COMException(e.Message); }
             catch (CommunicationException e) { InicializaServer(); com.ActualizarSalidas(pStCodProg); }
-            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + Message); }
+            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + MensajeSesionExpirada); }
             catch (Exception e) { throw new COMException(e.GetType().FullName + e.Message); }
         }
         public void BuscarPathProgramaArreglo(object pArrPrograma, System.String pStParams, System.String pStTipUsua, System.String pStCodUsua, out object pDataOUT)
@@ -218,7 +218,7 @@ namespace KIgPgrupBD
                 Programas = (object[])pArrPrograma;
                 com.BuscarPathProgramaArreglo(Programas, pStParams, pStTipUsua, pStCodUsua, out arrDataOUT); 
                 pDataOUT = arrDataOUT; }
-            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + Message); }
+            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + MensajeSesionExpirada); }
             catch (Exception e) { throw new COMException(e.GetType().FullName + e.Message); }
         }
         public int GenerarRMT(object pDataIN)
@@ -238,7 +238,7 @@ namespace KIgPgrupBD
                 arrDataIN = (object[])pDataIN;
                 ret = com.GenerarRMT(arrDataIN); 
                 return ret; }
-            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + Message); }
+            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + MensajeSesionExpirada); }
             catch (Exception e) { throw new COMException(e.GetType().FullName + e.Message); }
         }
         public void AsignaEmpresa(object pDataIN)
@@ -254,7 +254,7 @@ namespace KIgPgrupBD
                 arrDataIN = (object[])pDataIN;
                 com.AsignaEmpresa(arrDataIN); 
             }
-            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + Message); }
+            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + MensajeSesionExpirada); }
             catch (Exception e) { throw new COMException(e.GetType().FullName + e.Message); }
         }
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
@@ -275,13 +275,13 @@ namespace KIgPgrupBD
                 ret = com.EjecutarSQL(arrDataIN, out arrDataOUT, out pStError);
                 pDataOUT = arrDataOUT; 
                 return ret; }
-            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + Message); }
+            catch (TimeoutException e) { throw new COMException(e.GetType().FullName + MensajeSesionExpirada); }
             catch (Exception e) { throw new COMException(e.GetType().FullName + e.Message); }
         }
 
         // Metodos  privados
 
-        private string Message = "Su Sesión ha expirado, por favor ingrese nuevamente";
+        private string MensajeSesionExpirada = "Su Sesión ha expirado, por favor ingrese nuevamente";
 
         public KIgPgrup()
         {
