@@ -316,8 +316,7 @@ namespace KIgPgrupBD
                 ((IClientChannel)com).Abort();
             }
 
-            var simpleWrapper = new KactusDiscovery.ServiceWrapper<KIgPgrupBD.ServiceReference.IAppServerWcf>(valueA, valueB);
-            com = simpleWrapper.Channel;
+            com = new KactusDiscovery.ServiceWrapper<KIgPgrupBD.ServiceReference.IAppServerWcf>(valueA, valueB).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
