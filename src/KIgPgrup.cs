@@ -224,20 +224,17 @@ namespace KIgPgrupBD
         public int GenerarRMT(object pDataIN)
         {
             object[] arrDataIN;
-            int ret;
             try
             {
                 // The cast is repeated in the retry branch because that branch sits outside the
                 // try scope of the first cast.
                 arrDataIN = (object[])pDataIN;
-                ret = com.GenerarRMT(arrDataIN); 
-                return ret;
+                return com.GenerarRMT(arrDataIN); 
             }
             catch (FaultException e) { throw new COMException(e.Message); }
             catch (CommunicationException e) { InicializaServer(); 
                 arrDataIN = (object[])pDataIN;
-                ret = com.GenerarRMT(arrDataIN); 
-                return ret; }
+                return com.GenerarRMT(arrDataIN); }
             catch (TimeoutException e) { throw new COMException(e.GetType().FullName + MensajeSesionExpirada); }
             catch (Exception e) { throw new COMException(e.GetType().FullName + e.Message); }
         }
